@@ -5,7 +5,7 @@ using ProtoBuf;
 namespace RentaVia
 {
     [ProtoContract]
-    public class GameData
+    public partial class GameData
     {
         /// <summary>
         /// The ProtoMember numbers identify fields in the binary format; changing or reusing one
@@ -51,7 +51,7 @@ namespace RentaVia
         }
 
         [ProtoContract]
-        public class GameProgress
+        public partial class GameProgress
         {
             [ProtoMember(1)]
             public Dictionary<string, GameLevel> Levels = new Dictionary<string, GameLevel>();
@@ -124,7 +124,7 @@ namespace RentaVia
         }
 
         [ProtoContract]
-        public class GameStatistics
+        public partial class GameStatistics
         {
             [ProtoMember(1)]
             public Dictionary<string, int> Stats = new Dictionary<string, int>();
@@ -284,7 +284,7 @@ namespace RentaVia
         }
 
         [ProtoContract]
-        public class PlayerBonus
+        public partial class PlayerBonus
         {
             [ProtoMember(1)]
             public int Points = 0;
@@ -367,7 +367,7 @@ namespace RentaVia
         }
 
         [ProtoContract]
-        public class GameLevel
+        public partial class GameLevel
         {
             [ProtoMember(1)]
             public string Name;
@@ -390,14 +390,6 @@ namespace RentaVia
             [ProtoMember(7)]
             public bool Hardcore = false;
 
-            /// <summary>
-            /// A parameterless constructor lets protobuf-net create the object when deserialising;
-            /// the field initialisers then supply defaults for members absent from the data.
-            /// </summary>
-            public GameLevel()
-            {
-            }
-			
 			public GameLevel(string name, int score = 0, int stars = 0)
             {
                 Set(name, score, stars);
@@ -464,7 +456,7 @@ namespace RentaVia
         }
 
         [ProtoContract]
-        public class GameOptions
+        public partial class GameOptions
         {
             [ProtoMember(1)]
             public int GraphicQuality = 1;

@@ -129,7 +129,7 @@ public sealed class JackSerializer : TypeModel
 
     #region [-GameData-]
     /// <summary>
-    /// Fields are written in ascending number, and the helpers leave out empty ones. The value must
+    /// Fields are written in ascending number, and the helpers leave out null ones. The value must
     /// not be null, because CheckType reads its type.
     /// </summary>
     private static void Write(GameData value, ProtoWriter writer)
@@ -184,8 +184,8 @@ public sealed class JackSerializer : TypeModel
                     if (name != null)
                         value.Name = name;
                     break;
-                // If field 6 is absent, Date keeps the UtcNow value set when the instance was
-                // constructed.
+                // If field 6 is absent, Date keeps the DateTime.Now value set when the instance
+                // was constructed.
                 case 6:
                     value.Date = BclHelpers.ReadDateTime(reader);
                     break;
@@ -202,8 +202,8 @@ public sealed class JackSerializer : TypeModel
     private static void Write(GameData.GameProgress value, ProtoWriter writer)
     {
         CheckType(typeof(GameData.GameProgress), value);
-        // A null Levels map and an empty one both write nothing, so both load back as null on a
-        // new instance.
+        // A null Levels map and an empty one both write nothing, so both load back as an empty
+        // map on a new instance.
         WriteMap<GameData.GameLevel>(1, value.Levels, writer, Write);
         WriteObject<GameData.GameLevel>(2, value.PreviousLevel, writer, Write);
         WriteObject<GameData.GameLevel>(3, value.CurrentLevel, writer, Write);
@@ -280,9 +280,8 @@ public sealed class JackSerializer : TypeModel
 
     #region [-GameOptions-]
     /// <summary>
-    /// Zero, false and 0f are not written, so on load those fields keep the class initializers. For
-    /// example, a missing field 11 gives OpacityGUI 100 and a missing field 7 gives ShowTutorials
-    /// true.
+    /// Every field is written, zero, false and 0f included, so on load none falls back to its class
+    /// initializer. For example, ShowTutorials false stays false.
     /// </summary>
     private static void Write(GameData.GameOptions value, ProtoWriter writer)
     {
@@ -456,8 +455,8 @@ public sealed class JackSerializer : TypeModel
     }
 
     /// <summary>
-    /// The number is written even when zero, unlike WriteInt32Field, so a zero entry keeps its key
-    /// and value on reload. A null key is left out.
+    /// The number is written even when zero, so a zero entry keeps its key and value on reload. A
+    /// null key is left out.
     /// </summary>
     private static void Write(KeyValuePair<string, int> pair, ProtoWriter writer)
     {
@@ -518,35 +517,29 @@ public sealed class JackSerializer : TypeModel
     }
 
     /// <summary>
-    /// Zero is what a missing field reads as on a new instance, so it is left out. For example, 0
-    /// writes no bytes, while 5 writes a header and one varint byte.
+    /// Written whatever the value, zero included: a missing field would read as the class
+    /// initializer on a new instance, not as zero.
     /// </summary>
     private static void WriteInt32Field(int field, int value, ProtoWriter writer)
     {
-        if (value == 0)
-            return;
         ProtoWriter.WriteFieldHeader(field, WireType.Variant, writer);
         ProtoWriter.WriteInt32(value, writer);
     }
 
     /// <summary>
-    /// Only true is written. False is what a missing field reads as.
+    /// False is written too, so a field whose initializer is true keeps false on reload.
     /// </summary>
     private static void WriteBooleanField(int field, bool value, ProtoWriter writer)
     {
-        if (!value)
-            return;
         ProtoWriter.WriteFieldHeader(field, WireType.Variant, writer);
         ProtoWriter.WriteBoolean(value, writer);
     }
 
     /// <summary>
-    /// -0f compares equal to 0f and is skipped too. NaN compares unequal and is written.
+    /// Every value is written, 0f, -0f and NaN included.
     /// </summary>
     private static void WriteSingleField(int field, float value, ProtoWriter writer)
     {
-        if (value == 0f)
-            return;
         ProtoWriter.WriteFieldHeader(field, WireType.Fixed32, writer);
         ProtoWriter.WriteSingle(value, writer);
     }

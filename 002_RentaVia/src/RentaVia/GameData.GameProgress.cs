@@ -9,22 +9,12 @@ namespace RentaVia
     {
         #region [-GameProgress-]
         [Serializable]
-        public class GameProgress
+        public partial class GameProgress
         {
             #region [-Constructor-]
             public GameProgress()
             {
             }
-            #endregion
-
-
-            #region [-Data-]
-            /// <summary>
-            /// Saved as one entry per key. An empty map is not saved and loads back as null.
-            /// </summary>
-            public Dictionary<string, GameLevel> Levels;
-            public GameLevel PreviousLevel;
-            public GameLevel CurrentLevel;
             #endregion
         };
         #endregion

@@ -16,14 +16,6 @@ namespace RentaVia
             {
             }
             #endregion
-
-            #region [-Data-]
-            /// <summary>
-            /// Entries whose value is zero are still saved. A null or empty map is not.
-            /// </summary>
-            public Dictionary<string, int> Stats;                           ///< A dictionary of global stats.
-            public Dictionary<string, int> TempStats;                       ///< A dictionary of stats.
-            #endregion
         };
         #endregion
     };
