@@ -612,7 +612,7 @@ public sealed class JackSerializer : TypeModel
             // key. The Add that follows throws on a null key or on a key already in the map.
             KeyValuePair<string, TValue> pair = readPair(default(KeyValuePair<string, TValue>), reader);
             ProtoReader.EndSubItem(token, reader);
-            ((ICollection<KeyValuePair<string, TValue>>)target).Add(pair);
+            target.Add(pair.Key, pair.Value);
         } while (reader.TryReadFieldHeader(fieldNumber));
         return target == map ? null : target;
     }
